@@ -1,0 +1,7 @@
+namespace HexTools.DFU
+{
+    class Dfu
+    {
+        public static DfuInitPacket initCommand;
+    }
+}

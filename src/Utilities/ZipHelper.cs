@@ -1,0 +1,211 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using ICSharpCode.SharpZipLib.Zip;
+
+namespace HexTools.Utilities
+{
+    class ZipHelper
+    {
+        /// <summary>
+        /// Zip all files in a directory
+        /// </summary>
+        /// <param name="topDirectoryName">top directory name</param>
+        /// <param name="zipedFileName">ziped file name</param>
+        /// <param name="compresssionLevel">compression level</param>
+        /// <param name="password">password</param>
+        /// <param name="comment">ziped file comment</param>
+        public static void ZipFiles(string topDirectoryName, string zipedFileName, int compresssionLevel, string password, string comment)
+        {
+            using (ZipOutputStream zipOutputStream = new ZipOutputStream(File.Open(zipedFileName, FileMode.OpenOrCreate)))
+            {
+                if (compresssionLevel != 0)
+                {
+                    zipOutputStream.SetLevel(compresssionLevel);
+                }
+                if (!String.IsNullOrEmpty(password))
+                {
+                    zipOutputStream.Password = password;
+                }
+                if (!String.IsNullOrEmpty(comment))
+                {
+                    zipOutputStream.SetComment(comment);
+                }
+
+                string[] rawFiles = Directory.GetFiles(topDirectoryName, "*.jpg", SearchOption.AllDirectories);
+                foreach (string rawFile in rawFiles)
+                {
+                    if (File.Exists(rawFile))
+                    {
+                        FileInfo fileInfo = new FileInfo(rawFile);
+                        FileStream fileStream = File.OpenRead(fileInfo.FullName);
+                        byte[] buffer = new byte[fileStream.Length];
+                        fileStream.Read(buffer, 0, buffer.Length);
+                        ZipEntry zipEntry = new ZipEntry(fileInfo.Name);
+
+                        zipOutputStream.PutNextEntry(zipEntry);
+                        zipOutputStream.Write(buffer, 0, buffer.Length);
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Zip files into ziped file
+        /// </summary>
+        /// <param name="rawFiles">rawFile collection contains all the rawFile's full name </param>
+        /// <param name="zippedFileName">ziped file name</param>
+        /// <param name="compresssionLevel">compression level</param>
+        /// <param name="comment">ziped file comment</param>
+        public static void ZipFiles(List<string> rawFiles, string zippedFileName, int compresssionLevel, string comment)
+        {
+            using (ZipOutputStream zipOutputStream = new ZipOutputStream(File.Open(zippedFileName, FileMode.OpenOrCreate)))
+            {
+                if (compresssionLevel != 0)
+                {
+                    zipOutputStream.SetLevel(compresssionLevel);
+                }
+                if (!String.IsNullOrEmpty(comment))
+                {
+                    zipOutputStream.SetComment(comment);
+                }
+
+                foreach (string rawFile in rawFiles)
+                {
+                    FileInfo fileInfo = new FileInfo(rawFile);
+                    FileStream fileStream = File.OpenRead(fileInfo.FullName);
+                    byte[] buffer = new byte[fileStream.Length];
+                    fileStream.Read(buffer, 0, buffer.Length);
+                    ZipEntry zipEntry = new ZipEntry(fileInfo.Name);
+
+                    zipOutputStream.PutNextEntry(zipEntry);
+                    zipOutputStream.Write(buffer, 0, buffer.Length);
+                    fileStream.Close();
+                }
+            }
+        }
+
+        /// <summary>
+        /// unzip a ziped file into a directory
+        /// </summary>
+        /// <param name="zipedFileName">ziped file name</param>
+        /// <param name="unZipDirectory">directory that destination files goes into</param>
+        /// <param name="password">password</param>
+        public static void UnZipFiles(string zipedFileName, string unZipDirectory, string password)
+        {
+            using (ZipInputStream zipInputStream = new ZipInputStream(File.Open(zipedFileName, FileMode.OpenOrCreate)))
+            {
+                if (!String.IsNullOrEmpty(password))
+                {
+                    zipInputStream.Password = password;
+                }
+                ZipEntry zipEntry = null;
+                while ((zipEntry = zipInputStream.GetNextEntry()) != null)
+                {
+                    // create directory
+                    String directoryName = Path.GetDirectoryName(unZipDirectory);
+                    String folderName = Path.GetDirectoryName(zipEntry.Name);
+                    String fileName = Path.GetFileName(zipEntry.Name);
+                    folderName = folderName.Replace(".", "$");
+
+                    directoryName += @"\" + folderName;
+
+                    if (!IsInsideDirectory(Path.GetDirectoryName(unZipDirectory), Path.Combine(directoryName, fileName)))
+                    {
+                        continue;
+                    }
+
+                    if (!Directory.Exists(directoryName))
+                    {
+                        Directory.CreateDirectory(directoryName);
+                    }
+                    if (!String.IsNullOrEmpty(fileName))
+                    {
+                        FileStream fileStream = File.Create(Path.Combine(directoryName, fileName));
+                        int readLenth = 2048;
+                        byte[] buffer = new byte[2048];
+
+                        while (true)
+                        {
+                            readLenth = zipInputStream.Read(buffer, 0, buffer.Length);
+                            if (readLenth > 0)
+                            {
+                                fileStream.Write(buffer, 0, readLenth);
+                            }
+                            else
+                            {
+                                break;
+                            }
+                        }
+                        fileStream.Close();
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// unzip a ziped file into a directory
+        /// </summary>
+        /// <param name="zipedFileName">ziped file name</param>
+        /// <param name="unZipDirectory">directory that destination files goes into</param>
+        /// <returns>FullName List of the Unziped Files.</returns>
+        public static List<string> UnZipFiles(string zipedFileName, string unZipDirectory)
+        {
+            List<String> rawFiles = new List<string>();
+
+            using (ZipInputStream zipInputStream = new ZipInputStream(File.Open(zipedFileName, FileMode.OpenOrCreate)))
+            {
+                ZipEntry zipEntry = null;
+                while ((zipEntry = zipInputStream.GetNextEntry()) != null)
+                {
+                    // create directory
+                    String directoryName = Path.GetDirectoryName(unZipDirectory);
+                    String folderName = Path.GetDirectoryName(zipEntry.Name);
+                    String fileName = Path.GetFileName(zipEntry.Name);
+                    folderName = folderName.Replace(".", "$");
+
+                    directoryName += @"\" + folderName;
+
+                    if (!IsInsideDirectory(Path.GetDirectoryName(unZipDirectory), Path.Combine(directoryName, fileName)))
+                    {
+                        continue;
+                    }
+
+                    if (!Directory.Exists(directoryName))
+                    {
+                        Directory.CreateDirectory(directoryName);
+                    }
+                    if (!String.IsNullOrEmpty(fileName))
+                    {
+                        rawFiles.Add(Path.Combine(directoryName, fileName));
+                        FileStream fileStream = File.Create(Path.Combine(directoryName, fileName));
+                        int readLenth = 2048;
+                        byte[] buffer = new byte[2048];
+
+                        while (true)
+                        {
+                            readLenth = zipInputStream.Read(buffer, 0, buffer.Length);
+                            if (readLenth > 0)
+                            {
+                                fileStream.Write(buffer, 0, readLenth);
+                            }
+                            else
+                            {
+                                break;
+                            }
+                        }
+                        fileStream.Close();
+                    }
+                }
+            }
+            return rawFiles;
+        }
+
+        private static bool IsInsideDirectory(string baseDirectory, string path)
+        {
+            string root = Path.GetFullPath(baseDirectory + @"\");
+            string full = Path.GetFullPath(path);
+            return full.StartsWith(root, StringComparison.OrdinalIgnoreCase);
+        }
+    }
+}
