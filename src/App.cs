@@ -1086,6 +1086,7 @@ namespace HexTools
         private System.Windows.Forms.ContextMenuStrip contextMenuStrip1;
         private System.Windows.Forms.ToolStripMenuItem copyToolStripMenuItem;
         private System.Windows.Forms.Button convertStart;
+        private System.Windows.Forms.Button button1;
         private System.Windows.Forms.Label label1;
         private System.Windows.Forms.NumericUpDown numericUpDownAppSize;
         private System.Windows.Forms.ToolStripSeparator toolStripSeparator3;
@@ -1130,6 +1131,7 @@ namespace HexTools
             this.numericUpDownAppSize = new System.Windows.Forms.NumericUpDown();
             this.label1 = new System.Windows.Forms.Label();
             this.convertStart = new System.Windows.Forms.Button();
+            this.button1 = new System.Windows.Forms.Button();
             this.textBoxUpdateSrcFileDatetime = new System.Windows.Forms.TextBox();
             this.label14 = new System.Windows.Forms.Label();
             this.textBoxUpdateFwVersion = new System.Windows.Forms.TextBox();
@@ -1318,6 +1320,7 @@ namespace HexTools
             this.groupBox6.Controls.Add(this.numericUpDownAppSize);
             this.groupBox6.Controls.Add(this.label1);
             this.groupBox6.Controls.Add(this.convertStart);
+            this.groupBox6.Controls.Add(this.button1);
             this.groupBox6.Controls.Add(this.textBoxUpdateSrcFileDatetime);
             this.groupBox6.Controls.Add(this.label14);
             this.groupBox6.Controls.Add(this.textBoxUpdateFwVersion);
@@ -1358,14 +1361,25 @@ namespace HexTools
             // 
             // convertStart
             // 
-            this.convertStart.Location = new System.Drawing.Point(506, 62);
+            this.convertStart.Location = new System.Drawing.Point(587, 62);
             this.convertStart.Margin = new System.Windows.Forms.Padding(3, 2, 3, 2);
             this.convertStart.Name = "convertStart";
-            this.convertStart.Size = new System.Drawing.Size(169, 50);
+            this.convertStart.Size = new System.Drawing.Size(88, 50);
             this.convertStart.TabIndex = 10;
             this.convertStart.Text = "Convert";
             this.convertStart.UseVisualStyleBackColor = true;
             this.convertStart.Click += new System.EventHandler(this.MergeFileStart_Click);
+            // 
+            // button1
+            // 
+            this.button1.Location = new System.Drawing.Point(506, 62);
+            this.button1.Margin = new System.Windows.Forms.Padding(3, 2, 3, 2);
+            this.button1.Name = "button1";
+            this.button1.Size = new System.Drawing.Size(75, 50);
+            this.button1.TabIndex = 13;
+            this.button1.Text = "Hex→Bin";
+            this.button1.UseVisualStyleBackColor = true;
+            this.button1.Click += new System.EventHandler(this.button1_Click);
             // 
             // textBoxUpdateSrcFileDatetime
             // 

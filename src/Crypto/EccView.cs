@@ -27,7 +27,7 @@ namespace HexTools.Crypto
         private System.Windows.Forms.Label label3;
         private System.Windows.Forms.Button buttonCopy;
         private System.Windows.Forms.Button buttonUsePK;
-        byte[] ECCPK = new byte[64];
+        byte[] ECCPK = new byte[32];
         /// <summary>
         /// 必需的设计器变量。
         /// </summary>
@@ -68,6 +68,7 @@ namespace HexTools.Crypto
                 else
                     PrivKeySize = arr.Length;
                 Array.Copy(arr, privKey, PrivKeySize);
+                ECCPK = privKey;
                 textBoxPrivateKey.Text = UtilHelper.HexArray2Str(privKey);
                 if (CppDLL.uEccComputePublicKey(privKey, pubKey))
                 {
@@ -84,6 +85,7 @@ namespace HexTools.Crypto
                 else
                     PrivKeySize = arr.Length;
                 Array.Copy(arr, privKey, PrivKeySize);
+                ECCPK = privKey;
                 textBoxPrivateKey.Text = UtilHelper.HexArray2Str(privKey);
                 if (CppDLL.uEccComputePublicKey(privKey, pubKey))
                 {
@@ -111,6 +113,7 @@ namespace HexTools.Crypto
                 {
                     key[i] = (byte)(NextSecure(rd, 0, 255));
                 }
+                ECCPK = key;
                 textBoxPrivateKey.Text = UtilHelper.HexArray2Str(key);
                 if (CppDLL.uEccComputePublicKey(key, pubKey))
                 {

@@ -309,7 +309,7 @@ namespace HexTools.DFU
             {
                 File.Create(setting_path).Dispose();
             }
-            IniFile.WriteIniData(ToolSection, ToolType, ToProExe.ToString(), setting_path);
+            IniFile.WriteIniData(ToolSection, ToolType, ToProExe?"1":"0", setting_path);
 
             IniFile.WriteIniData(MergeSection, MergeAppFilePath, AppFilePath, setting_path);
             IniFile.WriteIniData(MergeSection, MergeSdFilePath, SdFilePath, setting_path);
