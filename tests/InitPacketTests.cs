@@ -37,7 +37,7 @@ public class InitPacketTests
         byte[] unsigned = packet.UnsignedByteArray();
         packet.UpdateSignature(Enumerable.Repeat((byte)0xCD, 64).ToArray(), DfuInitSignType.DFU_SIGNATURE_TYPE_ECDSA_P256_SHA256);
 
-        byte[] signed = packet.SignedByteArray().Take(packet.Length).ToArray();
+        byte[] signed = packet.SignedByteArray();
 
         Assert.Equal(new byte[] { 67, 1, 0, 64 }.Concat(Enumerable.Repeat((byte)0xCD, 64)), signed.Take(68));
         Assert.Equal(unsigned, signed.Skip(68));

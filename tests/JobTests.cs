@@ -135,11 +135,14 @@ public class JobTests : IDisposable
         Assert.Contains("BlFilePath=bl.hex", File.ReadAllLines(ini));
 
         Ui.Find<TextBox>(app, "textBoxPathSd").Text = "sd.hex";
+        Ui.Find<CheckBox>(app, "checkBoxCfg").Checked = true;
         app.Close();
+        DfuConfig.hasCfgFile = false; // as in a new process
         app = Ui.StartApp();
 
         Assert.Equal("bl.hex", Ui.Find<TextBox>(app, "textBoxPathBl").Text);
         Assert.Equal("sd.hex", Ui.Find<TextBox>(app, "textBoxPathSd").Text);
+        Assert.True(Ui.Find<CheckBox>(app, "checkBoxCfg").Checked);
         Assert.Equal(0, Ui.Find<TabControl>(app, "tabControl1").SelectedIndex);
     }
 

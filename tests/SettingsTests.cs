@@ -63,6 +63,26 @@ public class SettingsTests
         Assert.Equal(new byte[32], DfuConfig.uECCPrivKey);
     }
 
+    [Fact]
+    public void DfuConfig_SetAddress_TakesAVersion2LayoutFromTheInfoBlock_AndKnowsThePipitS130()
+    {
+        Assert.True(DfuConfig.SetAddress(new AppFwInfo_t(true) { SD_FWID = 208 }));
+        Assert.Equal(0x19000u, DfuConfig.ApplStartAddress);
+
+        // the s130 layout: magic, setting version 2, SoftDevice, bootloader, app, settings and factory config addresses, then the SoftDevice, bootloader and app sizes
+        uint[] layout = { 0xA991C0DE, 2, 0, 0xE0000, 0x26000, 0xFF000, 0xF2000, 0x26000, 0xF000, 0x5D000 };
+        byte[] info = new byte[S_dfu_setting.APP_INFO_SIZE];
+        System.BitConverter.GetBytes(0xA991C0DE).CopyTo(info, 0);
+        for (int i = 0; i < layout.Length; i++)
+        {
+            System.BitConverter.GetBytes(layout[i]).CopyTo(info, 44 + i * 4);
+        }
+        Assert.True(DfuConfig.SetAddress(S_dfu_setting.ApplInforDecode(info)));
+        Assert.Equal(0x26000u, DfuConfig.ApplStartAddress);
+        Assert.Equal(0xE0000u, DfuConfig.BlStartAddress);
+        Assert.Equal(0xFF000u, DfuConfig.DFUSettingAddress);
+    }
+
     static byte[] Enumerable(int count, int first)
     {
         byte[] bytes = new byte[count];

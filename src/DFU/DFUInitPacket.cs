@@ -349,7 +349,7 @@ namespace HexTools.DFU {
             byte[] array = new byte[index];
             Array.Copy(data, array, index);
 
-            return data;
+            return array;
         }
 
         public UInt32[] SdFwidReq {

@@ -19,6 +19,7 @@ namespace HexTools.DFU
         const string MergeSdFilePath = "SdFilePath";
         const string MergeBlFilePath  = "BlFilePath";
         const string MergeCfFilePath = "CfFilePath";
+        const string MergeHasCfFile = "CfFileUsed";
 
         const string UpdateSection = "UPDATE";
         const string UpdateDFUType = "DFUType";
@@ -83,7 +84,7 @@ namespace HexTools.DFU
                 ApplStartAddress = appinfo.AppAddress;
                 BlStartAddress = appinfo.BootloaderAddress;
                 BlMaxSize = appinfo.BootloaderMaxSize;
-                DFUSettingAddress = appinfo.BootloaderAddress;
+                DFUSettingAddress = appinfo.SettingAddress;
                 ApplMaxSize = appinfo.AppMaxSize;
                 FactoryConfigAddress = appinfo.FactoryConfigAddress;
                 return true;
@@ -133,7 +134,7 @@ namespace HexTools.DFU
                     ApplMaxSize = (BlStartAddress - SdMaxSize) / 2;
                     FactoryConfigAddress = 0x7F000;
                     BlMaxSize = 0xA000;
-                    break;
+                    return true;
                 default:
                     break;
             }
@@ -220,6 +221,7 @@ namespace HexTools.DFU
                 SdFilePath = IniFile.ReadIniData(MergeSection, MergeSdFilePath, null, toolSettingPath);
                 BlFilePath = IniFile.ReadIniData(MergeSection, MergeBlFilePath, null, toolSettingPath);
                 CfgFilePath = IniFile.ReadIniData(MergeSection, MergeCfFilePath, null, toolSettingPath);
+                hasCfgFile = (IniFile.uReadIniData(MergeSection, MergeHasCfFile, null, toolSettingPath) > 0);
 
                 tempStr = IniFile.ReadIniData(UpdateSection, UpdateDFUType, null, toolSettingPath);
                 if (tempStr != string.Empty)
@@ -315,6 +317,7 @@ namespace HexTools.DFU
             IniFile.WriteIniData(MergeSection, MergeSdFilePath, SdFilePath, setting_path);
             IniFile.WriteIniData(MergeSection, MergeBlFilePath, BlFilePath, setting_path);
             IniFile.WriteIniData(MergeSection, MergeCfFilePath, CfgFilePath, setting_path);
+            IniFile.WriteIniData(MergeSection, MergeHasCfFile, hasCfgFile?"1":"0", setting_path);
 
             IniFile.WriteIniData(UpdateSection, UpdateDFUType, dfuType.ToString(), setting_path);
             IniFile.WriteIniData(UpdateSection, UpdateTargetFile0, targetFile[0], setting_path);

@@ -240,7 +240,7 @@ namespace HexTools.DFU
             retInfo.HW_VERSION = UtilHelper.BytesToU32(info, (int)APP_INFO_HW_VERSION_OFFSET);
             retInfo.SD_VERSION = UtilHelper.BytesToU32(info, (int)APP_INFO_SD_VERSION_OFFSET);
             retInfo.SD_FWID = UtilHelper.BytesToU32(info, (int)APP_INFO_SD_FWID_OFFSET);
-            retInfo.DATE = Encoding.ASCII.GetString(info, (int)APP_INFO_COMP_DATE_OFFSET, (int)APP_INFO_HW_VERSION_OFFSET);//date is 11 chars string,separate by ascii
+            retInfo.DATE = Encoding.ASCII.GetString(info, (int)APP_INFO_COMP_DATE_OFFSET, 11);//date is 11 chars string,separate by ascii
             retInfo.DATE = retInfo.DATE.Replace(" ", "-");
 
             retInfo.TIME = Encoding.ASCII.GetString(info, (int)APP_INFO_COMP_TIME_OFFSET, 8);//time is 8 chars string,separate by ascii
