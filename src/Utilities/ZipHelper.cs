@@ -17,7 +17,7 @@ namespace HexTools.Utilities
         /// <param name="comment">ziped file comment</param>
         public static void ZipFiles(string topDirectoryName, string zipedFileName, int compresssionLevel, string password, string comment)
         {
-            using (ZipOutputStream zipOutputStream = new ZipOutputStream(File.Open(zipedFileName, FileMode.OpenOrCreate)))
+            using (ZipOutputStream zipOutputStream = new ZipOutputStream(File.Open(zipedFileName, FileMode.Create)))
             {
                 if (compresssionLevel != 0)
                 {
@@ -41,10 +41,11 @@ namespace HexTools.Utilities
                         FileStream fileStream = File.OpenRead(fileInfo.FullName);
                         byte[] buffer = new byte[fileStream.Length];
                         fileStream.Read(buffer, 0, buffer.Length);
-                        ZipEntry zipEntry = new ZipEntry(fileInfo.Name);
+                        ZipEntry zipEntry = new ZipEntry(ZipEntry.CleanName(rawFile.Substring(topDirectoryName.Length)));
 
                         zipOutputStream.PutNextEntry(zipEntry);
                         zipOutputStream.Write(buffer, 0, buffer.Length);
+                        fileStream.Close();
                     }
                 }
             }
@@ -59,7 +60,7 @@ namespace HexTools.Utilities
         /// <param name="comment">ziped file comment</param>
         public static void ZipFiles(List<string> rawFiles, string zippedFileName, int compresssionLevel, string comment)
         {
-            using (ZipOutputStream zipOutputStream = new ZipOutputStream(File.Open(zippedFileName, FileMode.OpenOrCreate)))
+            using (ZipOutputStream zipOutputStream = new ZipOutputStream(File.Open(zippedFileName, FileMode.Create)))
             {
                 if (compresssionLevel != 0)
                 {
@@ -93,7 +94,7 @@ namespace HexTools.Utilities
         /// <param name="password">password</param>
         public static void UnZipFiles(string zipedFileName, string unZipDirectory, string password)
         {
-            using (ZipInputStream zipInputStream = new ZipInputStream(File.Open(zipedFileName, FileMode.OpenOrCreate)))
+            using (ZipInputStream zipInputStream = new ZipInputStream(File.Open(zipedFileName, FileMode.Open)))
             {
                 if (!String.IsNullOrEmpty(password))
                 {
@@ -103,14 +104,14 @@ namespace HexTools.Utilities
                 while ((zipEntry = zipInputStream.GetNextEntry()) != null)
                 {
                     // create directory
-                    String directoryName = Path.GetDirectoryName(unZipDirectory);
+                    String directoryName = unZipDirectory.TrimEnd('\\', '/');
                     String folderName = Path.GetDirectoryName(zipEntry.Name);
                     String fileName = Path.GetFileName(zipEntry.Name);
                     folderName = folderName.Replace(".", "$");
 
                     directoryName += @"\" + folderName;
 
-                    if (!IsInsideDirectory(Path.GetDirectoryName(unZipDirectory), Path.Combine(directoryName, fileName)))
+                    if (!IsInsideDirectory(unZipDirectory.TrimEnd('\\', '/'), Path.Combine(directoryName, fileName)))
                     {
                         continue;
                     }
@@ -121,23 +122,24 @@ namespace HexTools.Utilities
                     }
                     if (!String.IsNullOrEmpty(fileName))
                     {
-                        FileStream fileStream = File.Create(Path.Combine(directoryName, fileName));
-                        int readLenth = 2048;
-                        byte[] buffer = new byte[2048];
-
-                        while (true)
+                        using (FileStream fileStream = File.Create(Path.Combine(directoryName, fileName)))
                         {
-                            readLenth = zipInputStream.Read(buffer, 0, buffer.Length);
-                            if (readLenth > 0)
+                            int readLenth = 2048;
+                            byte[] buffer = new byte[2048];
+
+                            while (true)
                             {
-                                fileStream.Write(buffer, 0, readLenth);
-                            }
-                            else
-                            {
-                                break;
+                                readLenth = zipInputStream.Read(buffer, 0, buffer.Length);
+                                if (readLenth > 0)
+                                {
+                                    fileStream.Write(buffer, 0, readLenth);
+                                }
+                                else
+                                {
+                                    break;
+                                }
                             }
                         }
-                        fileStream.Close();
                     }
                 }
             }
@@ -153,20 +155,20 @@ namespace HexTools.Utilities
         {
             List<String> rawFiles = new List<string>();
 
-            using (ZipInputStream zipInputStream = new ZipInputStream(File.Open(zipedFileName, FileMode.OpenOrCreate)))
+            using (ZipInputStream zipInputStream = new ZipInputStream(File.Open(zipedFileName, FileMode.Open)))
             {
                 ZipEntry zipEntry = null;
                 while ((zipEntry = zipInputStream.GetNextEntry()) != null)
                 {
                     // create directory
-                    String directoryName = Path.GetDirectoryName(unZipDirectory);
+                    String directoryName = unZipDirectory.TrimEnd('\\', '/');
                     String folderName = Path.GetDirectoryName(zipEntry.Name);
                     String fileName = Path.GetFileName(zipEntry.Name);
                     folderName = folderName.Replace(".", "$");
 
                     directoryName += @"\" + folderName;
 
-                    if (!IsInsideDirectory(Path.GetDirectoryName(unZipDirectory), Path.Combine(directoryName, fileName)))
+                    if (!IsInsideDirectory(unZipDirectory.TrimEnd('\\', '/'), Path.Combine(directoryName, fileName)))
                     {
                         continue;
                     }
@@ -178,23 +180,24 @@ namespace HexTools.Utilities
                     if (!String.IsNullOrEmpty(fileName))
                     {
                         rawFiles.Add(Path.Combine(directoryName, fileName));
-                        FileStream fileStream = File.Create(Path.Combine(directoryName, fileName));
-                        int readLenth = 2048;
-                        byte[] buffer = new byte[2048];
-
-                        while (true)
+                        using (FileStream fileStream = File.Create(Path.Combine(directoryName, fileName)))
                         {
-                            readLenth = zipInputStream.Read(buffer, 0, buffer.Length);
-                            if (readLenth > 0)
+                            int readLenth = 2048;
+                            byte[] buffer = new byte[2048];
+
+                            while (true)
                             {
-                                fileStream.Write(buffer, 0, readLenth);
-                            }
-                            else
-                            {
-                                break;
+                                readLenth = zipInputStream.Read(buffer, 0, buffer.Length);
+                                if (readLenth > 0)
+                                {
+                                    fileStream.Write(buffer, 0, readLenth);
+                                }
+                                else
+                                {
+                                    break;
+                                }
                             }
                         }
-                        fileStream.Close();
                     }
                 }
             }
