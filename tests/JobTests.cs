@@ -164,6 +164,15 @@ public class JobTests : IDisposable
             iv = Ui.Find<TextBox>(aes, "textBoxAESIV").Text;
             Ui.Modal(() => Ui.Find<Button>(aes, "buttonAESIVCopy").PerformClick());
             copied = Clipboard.GetText();
+            // generated again but not confirmed: the confirmed key and IV stay
+            Ui.Find<Button>(aes, "buttonAESKeyGenerate").PerformClick();
+            Ui.Find<Button>(aes, "buttonAESIVGenerate").PerformClick();
+        });
+        // confirmed with nothing generated: the key and IV it shows stay
+        Ui.Modal(() => Ui.Field<ToolStripMenuItem>(app, "aES128ToolStripMenuItem").PerformClick(), aes =>
+        {
+            Ui.Find<Button>(aes, "buttonAESKeyConfirm").PerformClick();
+            Ui.Find<Button>(aes, "buttonAESIVConfirm").PerformClick();
         });
         Ui.Field<ToolStripMenuItem>(app, "generateUpdateFileToolStripMenuItem").PerformClick();
         Ui.Find<Button>(app, "convertStart").PerformClick();

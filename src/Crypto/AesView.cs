@@ -26,8 +26,8 @@ namespace HexTools.Crypto
         private System.Windows.Forms.Button buttonAESIVGenerate;
         private System.Windows.Forms.Button buttonAESIVConfirm;
         private System.Windows.Forms.CheckBox checkBoxIVHex;
-        private byte[] AESKEY = new byte[16];
-        private byte[] AESIV = new byte[16];
+        private byte[] AESKEY = (byte[])DfuConfig.AESCryptoKey.Clone();
+        private byte[] AESIV = (byte[])DfuConfig.AESCryptoIV.Clone();
         private System.Windows.Forms.Label label1;
         /// <summary>
         /// 必需的设计器变量。
@@ -78,10 +78,11 @@ namespace HexTools.Crypto
             {
                 for (int i = 0; i < 16; i++)
                 {
-                    AESKEY[i] = (byte)(NextSecure(rd, 33, 126));
+                    AESKEY[i] = (byte)(NextSecure(rd, 33, 127));
                 }
                 textBoxAESKEY.Text = System.Text.Encoding.UTF8.GetString(AESKEY);
             }
+            rd.Dispose();
         }
         /**
         @fn         buttonAESKEYCopy_Click
@@ -104,7 +105,7 @@ namespace HexTools.Crypto
         **/
         private void buttonConfirm_Click(object sender, System.EventArgs e)
         {
-            DfuConfig.AESCryptoKey = AESKEY;
+            DfuConfig.AESCryptoKey = (byte[])AESKEY.Clone();
         }
 
         /**
@@ -129,10 +130,11 @@ namespace HexTools.Crypto
             {
                 for (int i = 0; i < 16; i++)
                 {
-                    AESIV[i] = (byte)(NextSecure(rd, 33, 126));
+                    AESIV[i] = (byte)(NextSecure(rd, 33, 127));
                 }
                 textBoxAESIV.Text = System.Text.Encoding.UTF8.GetString(AESIV);
             }
+            rd.Dispose();
         }
 
         private void buttonAESIVCopy_Click(object sender, EventArgs e)
@@ -143,7 +145,7 @@ namespace HexTools.Crypto
 
         private void buttonAESIVConfirm_Click(object sender, EventArgs e)
         {
-            DfuConfig.AESCryptoIV = AESIV;
+            DfuConfig.AESCryptoIV = (byte[])AESIV.Clone();
         }
 
         /// <summary>

@@ -74,6 +74,10 @@ namespace HexTools.Crypto
                 {
                     richTextBoxPublicKey.Text = UtilHelper.HexArray2Str(pubKey);
                 }
+                else
+                {
+                    richTextBoxPublicKey.Text = string.Empty;
+                }
             }
             else
             {
@@ -90,6 +94,10 @@ namespace HexTools.Crypto
                 if (CppDLL.uEccComputePublicKey(privKey, pubKey))
                 {
                     richTextBoxPublicKey.Text = UtilHelper.HexArray2Str(pubKey);
+                }
+                else
+                {
+                    richTextBoxPublicKey.Text = string.Empty;
                 }
             }
         }
@@ -113,6 +121,7 @@ namespace HexTools.Crypto
                 {
                     key[i] = (byte)(NextSecure(rd, 0, 255));
                 }
+                rd.Dispose();
                 ECCPK = key;
                 textBoxPrivateKey.Text = UtilHelper.HexArray2Str(key);
                 if (CppDLL.uEccComputePublicKey(key, pubKey))
@@ -126,8 +135,9 @@ namespace HexTools.Crypto
                 byte[] key = new byte[32];
                 for (int i = 0; i < 32; i++)
                 {
-                    key[i] = (byte)(NextSecure(rd, 32, 126));
+                    key[i] = (byte)(NextSecure(rd, 32, 127));
                 }
+                rd.Dispose();
                 richTextBoxPrivateKey.Text = System.Text.Encoding.UTF8.GetString(key);
                 if (CppDLL.uEccComputePublicKey(key, pubKey))
                 {

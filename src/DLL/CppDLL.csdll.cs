@@ -12,7 +12,7 @@ namespace HexTools.DLL
         public extern static uint CryptoDLLVersion();
 
         [DllImport("CryptoDLL.dll", CharSet = CharSet.Auto, CallingConvention = CallingConvention.Cdecl)]
-        public extern static byte[] uEccPrivateKeys();
+        public extern static IntPtr uEccPrivateKeys();
 
         [DllImport("CryptoDLL.dll", CharSet = CharSet.Auto, CallingConvention = CallingConvention.Cdecl)]
         public extern static bool uEccInitPrivateKey(byte[] priv, int len);
