@@ -119,7 +119,10 @@ namespace HexTools
             {
                 content.Append(string.Format("{0} \r\n", listBoxLog.SelectedItems[i]));        
             }
-            Clipboard.SetText(content.ToString());
+            if (content.Length > 0)
+            {
+                Clipboard.SetText(content.ToString());
+            }
         }
 
         private void ClearToolStripMenuItem_Click(object sender, EventArgs e)
@@ -199,6 +202,7 @@ namespace HexTools
                 if (!new Utilities.InterHEX().ToBin(fileName, binfilename))
                 {
                     LogToView("Hex 转 Bin文件失败", true);
+                    return;
                 }
                 LogToView("Hex 转 Bin文件：" + binfilename, true);
             }
@@ -299,8 +303,9 @@ namespace HexTools
                     return true;
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                LogToView(string.Format("固件配置信息有误：{0}", ex.Message), true);
                 return false;
             }
 
@@ -601,11 +606,14 @@ namespace HexTools
             proc.StartInfo.UseShellExecute = false;
             proc.StartInfo.RedirectStandardInput = true;
             proc.StartInfo.RedirectStandardOutput = true;
-            proc.StartInfo.RedirectStandardError = true;
+            proc.StartInfo.RedirectStandardError = false;
             proc.StartInfo.CreateNoWindow = false;
 
             proc.Start();
-            return proc.StandardOutput.ReadToEnd();
+            string output = proc.StandardOutput.ReadToEnd();
+            proc.WaitForExit();
+            proc.Dispose();
+            return output;
         }
 
         /// <summary>
@@ -620,11 +628,14 @@ namespace HexTools
             proc.StartInfo.UseShellExecute = false;
             proc.StartInfo.RedirectStandardInput = true;
             proc.StartInfo.RedirectStandardOutput = true;
-            proc.StartInfo.RedirectStandardError = true;
+            proc.StartInfo.RedirectStandardError = false;
             proc.StartInfo.CreateNoWindow = true;
 
             proc.Start();
-            return proc.StandardOutput.ReadToEnd();
+            string output = proc.StandardOutput.ReadToEnd();
+            proc.WaitForExit();
+            proc.Dispose();
+            return output;
         }
 
         private string HexFileMerge(string file1,string file2,string mergedFile)
@@ -697,7 +708,10 @@ namespace HexTools
                 byte[] data = Utilities.FilesHelper.ReadBinaryFile(file, 0, 0);
                 new Utilities.InterHEX().ToHexFile(output, DFU.DfuConfig.FactoryConfigAddress, data);
             }
-            catch { }
+            catch (Exception ex)
+            {
+                LogToView(string.Format("配置文件转换失败：{0}", ex.Message), true);
+            }
         }
 
         /// <summary>
@@ -951,7 +965,7 @@ namespace HexTools
                 return;
             }
             string facConfigFile = textBoxPathConf.Text;
-            if (Path.GetExtension(facConfigFile) != ".hex")
+            if (checkBoxCfg.Checked && Path.GetExtension(facConfigFile) != ".hex")
             {
                 facConfigFile = dirPath + fileN + ".fac.hex";
                 FactoryConfigFileConvProcess(textBoxPathConf.Text, facConfigFile);
@@ -1012,7 +1026,10 @@ namespace HexTools
                 }
                 LogToView(string.Format("获取配置信息成功"),true);
 
-                FinalGenerateFiles(hexFileName, FwVersionString(appVersion));
+                if (!FinalGenerateFiles(hexFileName, FwVersionString(appVersion)))
+                {
+                    return;
+                }
 
                 //.9 合成最终文件完毕
                 LogToView(string.Format("完成"),true);

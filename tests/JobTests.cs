@@ -265,6 +265,7 @@ public class JobTests : IDisposable
         app = Ui.StartApp();
         Ui.Field<ToolStripMenuItem>(app, "saveIniToolStripMenuItem").PerformClick();
         ListBox log = Ui.Find<ListBox>(app, "listBoxLog");
+        Ui.Field<ToolStripMenuItem>(app, "copyToolStripMenuItem").PerformClick(); // nothing selected
         log.SetSelected(0, true);
 
         Ui.Field<ToolStripMenuItem>(app, "copyToolStripMenuItem").PerformClick();
