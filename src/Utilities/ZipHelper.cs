@@ -94,6 +94,7 @@ namespace HexTools.Utilities
         /// <param name="password">password</param>
         public static void UnZipFiles(string zipedFileName, string unZipDirectory, string password)
         {
+            unZipDirectory = unZipDirectory.TrimEnd('\\', '/');
             using (ZipInputStream zipInputStream = new ZipInputStream(File.Open(zipedFileName, FileMode.Open)))
             {
                 if (!String.IsNullOrEmpty(password))
@@ -104,14 +105,14 @@ namespace HexTools.Utilities
                 while ((zipEntry = zipInputStream.GetNextEntry()) != null)
                 {
                     // create directory
-                    String directoryName = unZipDirectory.TrimEnd('\\', '/');
+                    String directoryName = unZipDirectory;
                     String folderName = Path.GetDirectoryName(zipEntry.Name);
                     String fileName = Path.GetFileName(zipEntry.Name);
                     folderName = folderName.Replace(".", "$");
 
                     directoryName += @"\" + folderName;
 
-                    if (!IsInsideDirectory(unZipDirectory.TrimEnd('\\', '/'), Path.Combine(directoryName, fileName)))
+                    if (!IsInsideDirectory(unZipDirectory, Path.Combine(directoryName, fileName)))
                     {
                         continue;
                     }
@@ -155,20 +156,21 @@ namespace HexTools.Utilities
         {
             List<String> rawFiles = new List<string>();
 
+            unZipDirectory = unZipDirectory.TrimEnd('\\', '/');
             using (ZipInputStream zipInputStream = new ZipInputStream(File.Open(zipedFileName, FileMode.Open)))
             {
                 ZipEntry zipEntry = null;
                 while ((zipEntry = zipInputStream.GetNextEntry()) != null)
                 {
                     // create directory
-                    String directoryName = unZipDirectory.TrimEnd('\\', '/');
+                    String directoryName = unZipDirectory;
                     String folderName = Path.GetDirectoryName(zipEntry.Name);
                     String fileName = Path.GetFileName(zipEntry.Name);
                     folderName = folderName.Replace(".", "$");
 
                     directoryName += @"\" + folderName;
 
-                    if (!IsInsideDirectory(unZipDirectory.TrimEnd('\\', '/'), Path.Combine(directoryName, fileName)))
+                    if (!IsInsideDirectory(unZipDirectory, Path.Combine(directoryName, fileName)))
                     {
                         continue;
                     }
