@@ -1,6 +1,6 @@
 /*
  * Stand-in for the maker's native CryptoDLL.dll (see README.md), built as libCryptoDLL.so
- * beside HexTools.exe. It holds only the functions that src/ calls through DLL/CppDLL.csdll.cs
+ * beside HexTools.exe. It holds only the functions that src/ calls through DLL/CppDLL.cs
  * and hands the work on to libcrypto (OpenSSL) and zlib.
  */
 #define OPENSSL_API_COMPAT 0x10100000L
