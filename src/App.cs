@@ -392,15 +392,15 @@ namespace HexTools
         /// ECC为固件签名
         /// </summary>
         /// <param name="srcFile">bin文件地址</param>
-        protected bool EccSignFile(string srcFile, string encrytFile, string targFile)
+        protected bool EccSignFile(string srcFile, string encryptedFile, string targFile)
         {
             UInt32 fileSize = (UInt32)Utilities.FilesHelper.GetFileSize(srcFile);
             UInt32 crc32 = Utilities.FilesHelper.BinFileCrc32(srcFile);
-            UInt32 crc32encry = Utilities.FilesHelper.BinFileCrc32(encrytFile);
+            UInt32 crc32encry = Utilities.FilesHelper.BinFileCrc32(encryptedFile);
             byte[] hash = Utilities.FilesHelper.GetFileHash256(srcFile);
             DFU.Dfu.initCommand.UpdateAppSize(fileSize);
             DFU.Dfu.initCommand.UpdateCrc32(crc32);
-            DFU.Dfu.initCommand.UpdateEncrytCrc32(crc32encry);
+            DFU.Dfu.initCommand.UpdateEncryptCrc32(crc32encry);
             DFU.Dfu.initCommand.UpdateHash(hash, DFU.DfuInitHashType.DFU_HASH_TYPE_SHA256);
             DFU.Dfu.initCommand.UpdateDfuType(DFU.DFUType.Application); // 应用程序
             string dmp = string.Format("AppSize = {0} Bytes, Crc = {1:X8}", fileSize, crc32);

@@ -31,7 +31,7 @@ public class InitPacketTests
         packet.UpdateSdSize(0);
         packet.UpdateAppSize(0x2110);
         packet.UpdateCrc32(0x11223344);
-        packet.UpdateEncrytCrc32(0x55667788);
+        packet.UpdateEncryptCrc32(0x55667788);
         packet.UpdateHash(Enumerable.Repeat((byte)0xAB, 32).ToArray(), DfuInitHashType.DFU_HASH_TYPE_SHA256);
         packet.UpdateDfuType(DFUType.Application);
         byte[] unsigned = packet.UnsignedByteArray();

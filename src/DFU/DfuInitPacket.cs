@@ -18,13 +18,13 @@ namespace HexTools.DFU {
             Signature = new byte[64];
             SignType = DfuInitSignType.DFU_SIGNATURE_TYPE_ECDSA_P256_SHA256;
 
-            hASH = new byte[32];
+            hash = new byte[32];
             HashType = DfuInitHashType.DFU_HASH_TYPE_SHA256;
 
             crc32 = 0;
 
-            hasEncrytCrc32 = true;
-            encrytCrc32 = 0;
+            hasEncryptCrc32 = true;
+            encryptCrc32 = 0;
 
             DfuType = DFUType.Application;
 
@@ -65,10 +65,10 @@ namespace HexTools.DFU {
             if (hash.Length != 32)
                 return;
 
-            if (hASH == null)
-                hASH = new byte[32];
+            if (this.hash == null)
+                this.hash = new byte[32];
 
-            Array.Copy(hash, hASH, 32);
+            Array.Copy(hash, this.hash, 32);
 
             HashType = hashType;
             hasHash = true;
@@ -79,9 +79,9 @@ namespace HexTools.DFU {
             hasCrc32 = true;
         }
 
-        public void UpdateEncrytCrc32(UInt32 crc32) {
-            encrytCrc32 = crc32;
-            hasEncrytCrc32 = true;
+        public void UpdateEncryptCrc32(UInt32 crc32) {
+            encryptCrc32 = crc32;
+            hasEncryptCrc32 = true;
         }
 
         public void UpdateDfuType(DFUType Type) {
@@ -131,34 +131,34 @@ namespace HexTools.DFU {
             Int32 index = 0;
 
             //hash
-            data[index] = (Byte)(hASH.Length + 3);
-            data[index + 1] = 2;
+            data[index] = (Byte)(hash.Length + 3);
+            data[index + 1] = (Byte)DfuInitPb.PB_INIT_HASH;
             data[index + 2] = (Byte)HashType;
-            data[index + 3] = (Byte)hASH.Length;
-            Array.Copy(hASH, 0, data, index + 4, hASH.Length);
+            data[index + 3] = (Byte)hash.Length;
+            Array.Copy(hash, 0, data, index + 4, hash.Length);
             index += (1 + data[index]);
 
             //crc32
             data[index] = 5;
-            data[index + 1] = 3;
+            data[index + 1] = (Byte)DfuInitPb.PB_INIT_CRC32;
             data[index + 2] = (Byte)crc32;
             data[index + 3] = (Byte)(crc32 >> 8);
             data[index + 4] = (Byte)(crc32 >> 16);
             data[index + 5] = (Byte)(crc32 >> 24);
             index += (1 + data[index]);
 
-            //encrytCrc32
+            //encryptCrc32
             data[index] = 5;
-            data[index + 1] = 11;
-            data[index + 2] = (Byte)encrytCrc32;
-            data[index + 3] = (Byte)(encrytCrc32 >> 8);
-            data[index + 4] = (Byte)(encrytCrc32 >> 16);
-            data[index + 5] = (Byte)(encrytCrc32 >> 24);
+            data[index + 1] = (Byte)DfuInitPb.PB_INIT_ENCRYT_CRC32;
+            data[index + 2] = (Byte)encryptCrc32;
+            data[index + 3] = (Byte)(encryptCrc32 >> 8);
+            data[index + 4] = (Byte)(encryptCrc32 >> 16);
+            data[index + 5] = (Byte)(encryptCrc32 >> 24);
             index += (1 + data[index]);
 
             //dfuType
             data[index] = 5;
-            data[index + 1] = 4;
+            data[index + 1] = (Byte)DfuInitPb.PB_INIT_DFU_TYPE;
             data[index + 2] = (Byte)DfuType;
             data[index + 3] = (Byte)((UInt32)DfuType >> 8);
             data[index + 4] = (Byte)((UInt32)DfuType >> 16);
@@ -167,7 +167,7 @@ namespace HexTools.DFU {
 
             //appSize
             data[index] = 5;
-            data[index + 1] = 5;
+            data[index + 1] = (Byte)DfuInitPb.PB_INIT_APP_SIZE;
             data[index + 2] = (Byte)appSize;
             data[index + 3] = (Byte)(appSize >> 8);
             data[index + 4] = (Byte)(appSize >> 16);
@@ -176,7 +176,7 @@ namespace HexTools.DFU {
 
             //SdSize
             data[index] = 5;
-            data[index + 1] = 6;
+            data[index + 1] = (Byte)DfuInitPb.PB_INIT_SD_SIZE;
             data[index + 2] = (Byte)SdSize;
             data[index + 3] = (Byte)(SdSize >> 8);
             data[index + 4] = (Byte)(SdSize >> 16);
@@ -185,7 +185,7 @@ namespace HexTools.DFU {
 
             //BlSize
             data[index] = 5;
-            data[index + 1] = 7;
+            data[index + 1] = (Byte)DfuInitPb.PB_INIT_BL_SIZE;
             data[index + 2] = (Byte)BlSize;
             data[index + 3] = (Byte)(BlSize >> 8);
             data[index + 4] = (Byte)(BlSize >> 16);
@@ -194,7 +194,7 @@ namespace HexTools.DFU {
 
             //hwVersion
             data[index] = 5;
-            data[index + 1] = 9;
+            data[index + 1] = (Byte)DfuInitPb.PB_INIT_HW_VER;
             data[index + 2] = (Byte)hwVersion;
             data[index + 3] = (Byte)(hwVersion >> 8);
             data[index + 4] = (Byte)(hwVersion >> 16);
@@ -204,7 +204,7 @@ namespace HexTools.DFU {
             //appVersion
             if (hasAppVersion) {
                 data[index] = 5;
-                data[index + 1] = 8;
+                data[index + 1] = (Byte)DfuInitPb.PB_INIT_FW_VER;
                 data[index + 2] = (Byte)appVersion;
                 data[index + 3] = (Byte)(appVersion >> 8);
                 data[index + 4] = (Byte)(appVersion >> 16);
@@ -216,7 +216,7 @@ namespace HexTools.DFU {
             if (hasSdReq) {
                 for (int i = 0; i < sdReqCnt; i++) {
                     data[index] = 5;
-                    data[index + 1] = 10;
+                    data[index + 1] = (Byte)DfuInitPb.PB_INIT_SD_FWID;
                     data[index + 2] = (Byte)sdFwIdReq[i];
                     data[index + 3] = (Byte)(sdFwIdReq[i] >> 8);
                     data[index + 4] = (Byte)(sdFwIdReq[i] >> 16);
@@ -242,23 +242,23 @@ namespace HexTools.DFU {
 
             //sign
             data[index] = (Byte)(Signature.Length + 3);
-            data[index + 1] = 1;
+            data[index + 1] = (Byte)DfuInitPb.PB_INIT_SIGN;
             data[index + 2] = (Byte)SignType;
             data[index + 3] = (Byte)Signature.Length;
             Array.Copy(Signature, 0, data, index + 4, Signature.Length);
             index += (1 + data[index]);
 
             //hash
-            data[index] = (Byte)(hASH.Length + 3);
-            data[index + 1] = 2;
+            data[index] = (Byte)(hash.Length + 3);
+            data[index + 1] = (Byte)DfuInitPb.PB_INIT_HASH;
             data[index + 2] = (Byte)HashType;
-            data[index + 3] = (Byte)hASH.Length;
-            Array.Copy(hASH, 0, data, index + 4, hASH.Length);
+            data[index + 3] = (Byte)hash.Length;
+            Array.Copy(hash, 0, data, index + 4, hash.Length);
             index += (1 + data[index]);
 
             //crc32
             data[index] = 5;
-            data[index + 1] = 3;
+            data[index + 1] = (Byte)DfuInitPb.PB_INIT_CRC32;
             data[index + 2] = (Byte)crc32;
             data[index + 3] = (Byte)(crc32 >> 8);
             data[index + 4] = (Byte)(crc32 >> 16);
@@ -266,19 +266,19 @@ namespace HexTools.DFU {
             index += (1 + data[index]);
 
 
-            //encrytCrc32
+            //encryptCrc32
             data[index] = 5;
-            data[index + 1] = 11;
-            data[index + 2] = (Byte)encrytCrc32;
-            data[index + 3] = (Byte)(encrytCrc32 >> 8);
-            data[index + 4] = (Byte)(encrytCrc32 >> 16);
-            data[index + 5] = (Byte)(encrytCrc32 >> 24);
+            data[index + 1] = (Byte)DfuInitPb.PB_INIT_ENCRYT_CRC32;
+            data[index + 2] = (Byte)encryptCrc32;
+            data[index + 3] = (Byte)(encryptCrc32 >> 8);
+            data[index + 4] = (Byte)(encryptCrc32 >> 16);
+            data[index + 5] = (Byte)(encryptCrc32 >> 24);
             index += (1 + data[index]);
 
 
             //dfuType
             data[index] = 5;
-            data[index + 1] = 4;
+            data[index + 1] = (Byte)DfuInitPb.PB_INIT_DFU_TYPE;
             data[index + 2] = (Byte)DfuType;
             data[index + 3] = (Byte)((UInt32)DfuType >> 8);
             data[index + 4] = (Byte)((UInt32)DfuType >> 16);
@@ -287,7 +287,7 @@ namespace HexTools.DFU {
 
             //appSize
             data[index] = 5;
-            data[index + 1] = 5;
+            data[index + 1] = (Byte)DfuInitPb.PB_INIT_APP_SIZE;
             data[index + 2] = (Byte)appSize;
             data[index + 3] = (Byte)(appSize >> 8);
             data[index + 4] = (Byte)(appSize >> 16);
@@ -296,7 +296,7 @@ namespace HexTools.DFU {
 
             //SdSize
             data[index] = 5;
-            data[index + 1] = 6;
+            data[index + 1] = (Byte)DfuInitPb.PB_INIT_SD_SIZE;
             data[index + 2] = (Byte)SdSize;
             data[index + 3] = (Byte)(SdSize >> 8);
             data[index + 4] = (Byte)(SdSize >> 16);
@@ -305,7 +305,7 @@ namespace HexTools.DFU {
 
             //BlSize
             data[index] = 5;
-            data[index + 1] = 7;
+            data[index + 1] = (Byte)DfuInitPb.PB_INIT_BL_SIZE;
             data[index + 2] = (Byte)BlSize;
             data[index + 3] = (Byte)(BlSize >> 8);
             data[index + 4] = (Byte)(BlSize >> 16);
@@ -314,7 +314,7 @@ namespace HexTools.DFU {
 
             //hwVersion
             data[index] = 5;
-            data[index + 1] = 9;
+            data[index + 1] = (Byte)DfuInitPb.PB_INIT_HW_VER;
             data[index + 2] = (Byte)hwVersion;
             data[index + 3] = (Byte)(hwVersion >> 8);
             data[index + 4] = (Byte)(hwVersion >> 16);
@@ -324,7 +324,7 @@ namespace HexTools.DFU {
             //appVersion
             if (hasAppVersion) {
                 data[index] = 5;
-                data[index + 1] = 8;
+                data[index + 1] = (Byte)DfuInitPb.PB_INIT_FW_VER;
                 data[index + 2] = (Byte)appVersion;
                 data[index + 3] = (Byte)(appVersion >> 8);
                 data[index + 4] = (Byte)(appVersion >> 16);
@@ -336,7 +336,7 @@ namespace HexTools.DFU {
             if (hasSdReq) {
                 for (int i = 0; i < sdReqCnt; i++) {
                     data[index] = 5;
-                    data[index + 1] = 10;
+                    data[index + 1] = (Byte)DfuInitPb.PB_INIT_SD_FWID;
                     data[index + 2] = (Byte)sdFwIdReq[i];
                     data[index + 3] = (Byte)(sdFwIdReq[i] >> 8);
                     data[index + 4] = (Byte)(sdFwIdReq[i] >> 16);
@@ -424,13 +424,13 @@ namespace HexTools.DFU {
         private DfuInitSignType SignType;
 
         //hash
-        private Byte[] hASH;
+        private Byte[] hash;
         private DfuInitHashType HashType;
 
         //crc32
         private UInt32 crc32;
-        private Boolean hasEncrytCrc32;
-        private UInt32 encrytCrc32;
+        private Boolean hasEncryptCrc32;
+        private UInt32 encryptCrc32;
 
         //dfuType
         private DFUType DfuType;
