@@ -188,9 +188,9 @@ namespace HexTools.DFU
         #region security parameter
         public static bool hasAESCrypto = true;
         public static bool hasECCDSA = true;
-        public static byte[] AESCryptoKey = new byte[16];
-        public static byte[] AESCryptoIV = new byte[16] ;
-        public static byte[] uECCPrivKey = new byte[32];
+        public static byte[] AESCryptoKey = new byte[AESKEY_Length];
+        public static byte[] AESCryptoIV = new byte[AESIV_Length];
+        public static byte[] uECCPrivKey = new byte[uECCPrivKey_Length];
 
         private static readonly byte[] AESKEY = new byte[] { 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 };
         private static readonly byte[] AESIV = new byte[] { 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 };
@@ -242,8 +242,7 @@ namespace HexTools.DFU
                 tempValue = IniFile.arReadIniData(ConfSection, ConfAESKey, null, toolSettingPath);
                 if (tempValue == null || tempValue.Length != AESKEY_Length)
                 {
-                    uint offset = 0;
-                    Array.Copy(AESKEY, (int)offset, AESCryptoKey, 0, AESKEY_Length);
+                    Array.Copy(AESKEY, 0, AESCryptoKey, 0, AESKEY_Length);
                 }
                 else
                 {
@@ -252,8 +251,7 @@ namespace HexTools.DFU
                 tempValue = IniFile.arReadIniData(ConfSection, ConfAESIV, null, toolSettingPath);
                 if (tempValue == null || tempValue.Length != AESIV_Length)
                 {
-                    uint offset = 0;
-                    Array.Copy(AESIV, (int)offset, AESCryptoIV, 0, AESIV_Length);
+                    Array.Copy(AESIV, 0, AESCryptoIV, 0, AESIV_Length);
                 }
                 else
                 {
@@ -262,8 +260,7 @@ namespace HexTools.DFU
                 tempValue = IniFile.arReadIniData(ConfSection, ConfECCPrivKey, null, toolSettingPath);
                 if (tempValue == null || tempValue.Length != uECCPrivKey_Length)
                 {
-                    uint offset = 0;
-                    Array.Copy(uECCPRIVKEY, (int)offset, uECCPrivKey, 0, uECCPrivKey_Length);   
+                    Array.Copy(uECCPRIVKEY, 0, uECCPrivKey, 0, uECCPrivKey_Length);   
                 }
                 else
                 {
