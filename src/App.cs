@@ -533,13 +533,10 @@ namespace HexTools
         private DFU.SoftDeviceInfo_t GetSoftdeviceInformation(string filename)
         {
             Utilities.InterHEX hexTool = new Utilities.InterHEX();
-            UInt32 from;
-            int getsize;
-            from = DFU.DfuConfig.SdStartAddress + DFU.S_dfu_setting.sdInfoOffset;
-            getsize = 32;
-            byte[] data = hexTool.ReadDataFrom(filename, from, getsize);
+            UInt32 from = DFU.DfuConfig.SdStartAddress + DFU.S_dfu_setting.sdInfoOffset;
+            byte[] data = hexTool.ReadDataFrom(filename, from, DFU.S_dfu_setting.SD_INFO_SIZE);
             if (data != null)
-                return DFU.S_dfu_setting.SdInforDecode(data);
+                return DFU.S_dfu_setting.SdInfoDecode(data);
             else
                 return new DFU.SoftDeviceInfo_t();
         }
@@ -561,11 +558,11 @@ namespace HexTools
                         {
                             return rtn;
                         }
-                        data = Utilities.FilesHelper.ReadBinaryFile(tempBinFile, (int)DFU.S_dfu_setting.applInfoOffset, 200);// 读取 Booloader注册信息
+                        data = Utilities.FilesHelper.ReadBinaryFile(tempBinFile, (int)DFU.S_dfu_setting.applInfoOffset, DFU.S_dfu_setting.APP_INFO_SIZE);// 读取 Booloader注册信息
                         System.IO.File.Delete(tempBinFile);
                         if (data != null)
                         {
-                            rtn = DFU.S_dfu_setting.ApplInforDecode(data);
+                            rtn = DFU.S_dfu_setting.ApplInfoDecode(data);
                             DFU.DfuConfig.SetAddress(rtn);
                         }
                     }
@@ -578,11 +575,11 @@ namespace HexTools
                         {
                             return rtn;
                         }
-                        data = Utilities.FilesHelper.ReadBinaryFile(tempBinFile, (int)DFU.S_dfu_setting.blInfoOffset, 200);// 读取 Booloader注册信息
+                        data = Utilities.FilesHelper.ReadBinaryFile(tempBinFile, (int)DFU.S_dfu_setting.blInfoOffset, DFU.S_dfu_setting.APP_INFO_SIZE);// 读取 Booloader注册信息
                         System.IO.File.Delete(tempBinFile);
                         if (data != null)
                         {
-                            rtn = DFU.S_dfu_setting.BlInforDecode(data);
+                            rtn = DFU.S_dfu_setting.BlInfoDecode(data);
                             // 地址重新定义
                             DFU.DfuConfig.SetAddress(rtn.SD_FWID);
                         }

@@ -77,7 +77,7 @@ public class SettingsTests
         {
             System.BitConverter.GetBytes(layout[i]).CopyTo(info, 44 + i * 4);
         }
-        Assert.True(DfuConfig.SetAddress(S_dfu_setting.ApplInforDecode(info)));
+        Assert.True(DfuConfig.SetAddress(S_dfu_setting.ApplInfoDecode(info)));
         Assert.Equal(0x26000u, DfuConfig.ApplStartAddress);
         Assert.Equal(0xE0000u, DfuConfig.BlStartAddress);
         Assert.Equal(0xFF000u, DfuConfig.DFUSettingAddress);

@@ -124,8 +124,7 @@ namespace HexTools.DFU
         
         public string FwVersionString()
         {
-            string retString = string.Empty;
-            retString = ((FW_VERSION >> 24) & 0xFF).ToString() + ".";
+            string retString = ((FW_VERSION >> 24) & 0xFF).ToString() + ".";
             retString = retString + ((FW_VERSION >> 16) & 0xFF).ToString() + ".";
             retString = retString + ((FW_VERSION >> 8) & 0xFF).ToString() + ".";
             retString += (FW_VERSION & 0xFF).ToString();
@@ -133,8 +132,7 @@ namespace HexTools.DFU
         }
         public string SdFwVersionString()
         {
-            string retString = string.Empty;
-            retString = (SD_VERSION/1000000).ToString() + ".";
+            string retString = (SD_VERSION/1000000).ToString() + ".";
             retString = retString + ((SD_VERSION%1000000)/1000).ToString() + ".";
             retString += (SD_VERSION%1000).ToString();
             return retString;
@@ -175,8 +173,7 @@ namespace HexTools.DFU
         }
         public string FwVersionString()
         {
-            string retString = string.Empty;
-            return retString;
+            return string.Empty;
         }
     }
 
@@ -235,42 +232,42 @@ namespace HexTools.DFU
             if (magic != magic_code)
                 return retInfo;
 
-            retInfo.FW_VERSION = UtilHelper.BytesToU32(info, (int)APP_INFO_FW_VERSION_OFFSET);
-            retInfo.FW_SIZE = UtilHelper.BytesToU32(info, (int)APP_INFO_FW_SIZE_OFFSET);
-            retInfo.HW_VERSION = UtilHelper.BytesToU32(info, (int)APP_INFO_HW_VERSION_OFFSET);
-            retInfo.SD_VERSION = UtilHelper.BytesToU32(info, (int)APP_INFO_SD_VERSION_OFFSET);
-            retInfo.SD_FWID = UtilHelper.BytesToU32(info, (int)APP_INFO_SD_FWID_OFFSET);
-            retInfo.DATE = Encoding.ASCII.GetString(info, (int)APP_INFO_COMP_DATE_OFFSET, 11);//date is 11 chars string,separate by ascii
+            retInfo.FW_VERSION = UtilHelper.BytesToU32(info, APP_INFO_FW_VERSION_OFFSET);
+            retInfo.FW_SIZE = UtilHelper.BytesToU32(info, APP_INFO_FW_SIZE_OFFSET);
+            retInfo.HW_VERSION = UtilHelper.BytesToU32(info, APP_INFO_HW_VERSION_OFFSET);
+            retInfo.SD_VERSION = UtilHelper.BytesToU32(info, APP_INFO_SD_VERSION_OFFSET);
+            retInfo.SD_FWID = UtilHelper.BytesToU32(info, APP_INFO_SD_FWID_OFFSET);
+            retInfo.DATE = Encoding.ASCII.GetString(info, APP_INFO_COMP_DATE_OFFSET, 11);//date is 11 chars string,separate by ascii
             retInfo.DATE = retInfo.DATE.Replace(" ", "-");
 
-            retInfo.TIME = Encoding.ASCII.GetString(info, (int)APP_INFO_COMP_TIME_OFFSET, 8);//time is 8 chars string,separate by ascii
+            retInfo.TIME = Encoding.ASCII.GetString(info, APP_INFO_COMP_TIME_OFFSET, 8);//time is 8 chars string,separate by ascii
 
-            int offSet = 44;
-            if (info.Length > offSet + 4)
+            int offset = 44;
+            if (info.Length > offset + 4)
             {
-                magic = UtilHelper.BytesToU32(info, (int)offSet);
-                offSet += 4;
+                magic = UtilHelper.BytesToU32(info, offset);
+                offset += 4;
                 if (magic == magic_code)
                 {
-                    retInfo.SettingVersion = UtilHelper.BytesToU32(info, (int)offSet);
-                    offSet += 4;
-                    retInfo.SdAddress = UtilHelper.BytesToU32(info, (int)offSet);
-                    offSet += 4;
-                    retInfo.BootloaderAddress = UtilHelper.BytesToU32(info, (int)offSet);
-                    offSet += 4;
-                    retInfo.AppAddress = UtilHelper.BytesToU32(info, (int)offSet);
-                    offSet += 4;
-                    retInfo.SettingAddress = UtilHelper.BytesToU32(info, (int)offSet);
-                    offSet += 4;
-                    retInfo.FactoryConfigAddress = UtilHelper.BytesToU32(info, (int)offSet);
-                    offSet += 4;
+                    retInfo.SettingVersion = UtilHelper.BytesToU32(info, offset);
+                    offset += 4;
+                    retInfo.SdAddress = UtilHelper.BytesToU32(info, offset);
+                    offset += 4;
+                    retInfo.BootloaderAddress = UtilHelper.BytesToU32(info, offset);
+                    offset += 4;
+                    retInfo.AppAddress = UtilHelper.BytesToU32(info, offset);
+                    offset += 4;
+                    retInfo.SettingAddress = UtilHelper.BytesToU32(info, offset);
+                    offset += 4;
+                    retInfo.FactoryConfigAddress = UtilHelper.BytesToU32(info, offset);
+                    offset += 4;
 
-                    retInfo.SDMaxSize = UtilHelper.BytesToU32(info, (int)offSet);
-                    offSet += 4;
-                    retInfo.BootloaderMaxSize = UtilHelper.BytesToU32(info, (int)offSet);
-                    offSet += 4;
-                    retInfo.AppMaxSize = UtilHelper.BytesToU32(info, (int)offSet);
-                    offSet += 4;
+                    retInfo.SDMaxSize = UtilHelper.BytesToU32(info, offset);
+                    offset += 4;
+                    retInfo.BootloaderMaxSize = UtilHelper.BytesToU32(info, offset);
+                    offset += 4;
+                    retInfo.AppMaxSize = UtilHelper.BytesToU32(info, offset);
+                    offset += 4;
                 }
             }
 
@@ -282,17 +279,17 @@ namespace HexTools.DFU
         /// </summary>
         /// <param name="info">raw hex file block with a magic code</param>
         /// <returns>Appfwinfo_t</returns>
-        public static AppFwInfo_t ApplInforDecode(byte[] info)
+        public static AppFwInfo_t ApplInfoDecode(byte[] info)
         {
             return FwInfoDecode(info, ApplMagicCode);
         }
 
-        public static AppFwInfo_t BlInforDecode(byte[] info)
+        public static AppFwInfo_t BlInfoDecode(byte[] info)
         {
             return FwInfoDecode(info, BlMagicCode);
         }
 
-        public static SoftDeviceInfo_t SdInforDecode(byte[] info)
+        public static SoftDeviceInfo_t SdInfoDecode(byte[] info)
         {
             if (info.Length != SD_INFO_SIZE)
                 return new SoftDeviceInfo_t();
