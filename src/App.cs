@@ -267,7 +267,7 @@ namespace HexTools
             try
             {
                 DFU.Dfu.initCommand = new DFU.DfuInitPacket(false);
-                appVersion = Utilities.UtilHelper.VersionStringToUin32(textBoxUpdateFwVersion.Text);
+                appVersion = Utilities.UtilHelper.VersionStringToUInt32(textBoxUpdateFwVersion.Text);
                 UInt32 hwPlatform = Convert.ToUInt32(comboBoxUpdateHw.Text);
                 UInt32[] fwid = SdFwIdReq(textBoxUpdateSdFwid.Text);
                 if (appVersion == UInt32.MaxValue)

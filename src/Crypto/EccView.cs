@@ -81,7 +81,7 @@ namespace HexTools.Crypto
             }
             else
             {
-                byte[] arr = UtilHelper.StrToHexArray(richTextBoxPrivateKey.Text);
+                byte[] arr = UtilHelper.StrToByteArray(richTextBoxPrivateKey.Text);
                 if (arr == null)
                     return;
                 if (arr.Length > 32)

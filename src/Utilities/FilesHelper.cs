@@ -61,7 +61,7 @@ namespace HexTools.Utilities
             {
                 count = data.Length - offset;
             }
-            return UtilHelper.SpiltArray(data, offset, count);
+            return UtilHelper.SplitArray(data, offset, count);
         }
 
         /// <summary>

@@ -58,7 +58,7 @@ namespace HexTools.Utilities
                 }
                 // a record stays inside its 64K segment
                 int count = (int)Math.Min(Math.Min(16, data.Length - offset), 0x10000 - (recordAddress & 0xFFFF));
-                hex.AppendLine(Record(DataRecord, (ushort)recordAddress, UtilHelper.SpiltArray(data, offset, count)));
+                hex.AppendLine(Record(DataRecord, (ushort)recordAddress, UtilHelper.SplitArray(data, offset, count)));
                 offset += count;
             }
             hex.AppendLine(Record(EndOfFileRecord, 0, new byte[0]));
@@ -130,7 +130,7 @@ namespace HexTools.Utilities
                     switch (record[3])
                     {
                         case DataRecord:
-                            records.Add(new KeyValuePair<uint, byte[]>(baseAddress + (uint)(record[1] << 8 | record[2]), UtilHelper.SpiltArray(record, 4, record[0])));
+                            records.Add(new KeyValuePair<uint, byte[]>(baseAddress + (uint)(record[1] << 8 | record[2]), UtilHelper.SplitArray(record, 4, record[0])));
                             break;
                         case EndOfFileRecord:
                             return records;

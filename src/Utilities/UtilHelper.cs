@@ -10,9 +10,7 @@ namespace HexTools.Utilities
     {
         public static string Uint32ToVersion(uint ver)
         {
-            string temp = string.Empty;
-
-            temp = ((ver >> 24) & 0xFF).ToString() + ".";
+            string temp = ((ver >> 24) & 0xFF).ToString() + ".";
             temp += ((ver >> 16) & 0xFF).ToString() + ".";
             temp += ((ver >> 8) & 0xFF).ToString() + ".";
             temp += (ver & 0xFF).ToString();
@@ -28,11 +26,9 @@ namespace HexTools.Utilities
             return str;
         }
 
-        public static byte[] StrToHexArray(string s)
+        public static byte[] StrToByteArray(string s)
         {
-            byte[] temp = Encoding.UTF8.GetBytes(s);
-
-            return temp;
+            return Encoding.UTF8.GetBytes(s);
         }
 
         public static byte[] HexStrToArray(string s)
@@ -132,8 +128,7 @@ namespace HexTools.Utilities
         {
             try
             {
-                uint t = Convert.ToUInt32(text , 16);
-                return t;
+                return Convert.ToUInt32(text , 16);
             }
             catch
             {
@@ -172,7 +167,7 @@ namespace HexTools.Utilities
             }
         }
 
-        public static uint VersionStringToUin32(string str)
+        public static uint VersionStringToUInt32(string str)
         {
             string[] strs = str.Split('.');
             if (strs.Length != 4)
@@ -189,7 +184,7 @@ namespace HexTools.Utilities
             }
             catch
             {
-                ver = 0xffffffff;
+                ver = UInt32.MaxValue;
             }
 
             return ver;
@@ -226,7 +221,7 @@ namespace HexTools.Utilities
             return data;
         }
 
-        public static byte[] SpiltArray(byte[] srcArray, int startIndex, int count)
+        public static byte[] SplitArray(byte[] srcArray, int startIndex, int count)
         {
             if (startIndex + count > srcArray.Length) return null;
 
