@@ -177,7 +177,7 @@ namespace HexTools
             base.OnFormClosing(e);
         }
 
-        private void button1_Click(object sender, EventArgs e)
+        private void ButtonHexToBin_Click(object sender, EventArgs e)
         {
             OpenFileDialog dialog = new OpenFileDialog();
             dialog.Filter = "文本文件|*.*|hex文件|*.hex|所有文件|*.*";
@@ -186,13 +186,8 @@ namespace HexTools
             if (dialog.ShowDialog() == DialogResult.OK)
             {
                 string fileName = dialog.FileName;
-                string dirN = System.IO.Path.GetDirectoryName(fileName);
+                string dirPath = System.IO.Path.GetDirectoryName(fileName);
                 string fileN = System.IO.Path.GetFileNameWithoutExtension(fileName);
-                string dirPath = dirN;
-                if (!Directory.Exists(dirPath))
-                {
-                    Directory.CreateDirectory(dirPath);
-                }
                 if (!Directory.Exists(dirPath))
                 {
                     Directory.CreateDirectory(dirPath);
@@ -212,7 +207,7 @@ namespace HexTools
         /// <summary>
         /// 自动分析固件包信息
         /// </summary>
-        private bool CheckApplicationInfomation(string filename)
+        private bool CheckApplicationInformation(string filename)
         {
             DFU.AppFwInfo_t obj = GetAppBlFileInformation(DFU.DFUType.Application, filename);
             if (obj.valid == false)
@@ -328,18 +323,15 @@ namespace HexTools
             LogToView("AES Crypto Key:  ********", true);
             LogToView(string.Format("AES IV Key:      {0}", Utilities.UtilHelper.HexArray2Str(DFU.DfuConfig.AESCryptoIV)), true);
             int ReadLengthInOneTime = 0;
-            int waterBury = 0;
             byte[] readBytes = new byte[16];
-            byte[] encrypBytes = new byte[16];
-            UInt32 fSize = (UInt32)Utilities.FilesHelper.GetFileSize(srcFile);
+            byte[] encryptBytes = new byte[16];
             while (true)
             {
                 ReadLengthInOneTime = readBinFile.Read(readBytes, 0, 16);
                 if (ReadLengthInOneTime == 0)
                     break;
-                DLL.CppDLL.AES128Encrpyt(encrypBytes, readBytes, (UInt32)ReadLengthInOneTime);
-                writeBinFile.Write(encrypBytes, 0, 16);
-                waterBury += ReadLengthInOneTime;
+                DLL.CppDLL.AES128Encrpyt(encryptBytes, readBytes, (UInt32)ReadLengthInOneTime);
+                writeBinFile.Write(encryptBytes, 0, 16);
             }
 
             readBinFile.Close();
@@ -364,19 +356,16 @@ namespace HexTools
 
 
             int ReadLengthInOneTime = 0;
-            int waterBury = 0;
             byte[] readBytes = new byte[256];
-            byte[] encrypBytes = new byte[256];
-            UInt32 fSize = (UInt32)Utilities.FilesHelper.GetFileSize(srcFile);
+            byte[] decryptBytes = new byte[256];
             while (true)
             {
                 ReadLengthInOneTime = readBinFile.Read(readBytes, 0, 256);
                 if (ReadLengthInOneTime == 0)
                     break;
                 ReadLengthInOneTime = (ReadLengthInOneTime + 15) / 16 * 16; // 字节对齐
-                DLL.CppDLL.AES128Decrypt(encrypBytes, readBytes, (UInt32)ReadLengthInOneTime);
-                writeBinFile.Write(encrypBytes, 0, ReadLengthInOneTime);
-                waterBury += ReadLengthInOneTime;
+                DLL.CppDLL.AES128Decrypt(decryptBytes, readBytes, (UInt32)ReadLengthInOneTime);
+                writeBinFile.Write(decryptBytes, 0, ReadLengthInOneTime);
 
             }
 
@@ -410,8 +399,8 @@ namespace HexTools
 
             byte[] sig = new byte[64];
             byte[] hash_init = new byte[32];
-            byte[] HASH = DFU.Dfu.initCommand.UnsignedByteArray();
-            DLL.CppDLL.sha256_compute(HASH, HASH.Length, hash_init);
+            byte[] initPacket = DFU.Dfu.initCommand.UnsignedByteArray();
+            DLL.CppDLL.sha256_compute(initPacket, initPacket.Length, hash_init);
             LogToView(string.Format("初始化包Hash: {0}", Utilities.UtilHelper.HexArray2Str(hash_init)), true);
 
             // ECC签名
@@ -648,9 +637,8 @@ namespace HexTools
         protected bool ApplicationFileProcess(string oriFile,string appConfile)
         {
             //1.计算文件大小
-            string dirN = System.IO.Path.GetDirectoryName(oriFile);
+            string dirPath = System.IO.Path.GetDirectoryName(oriFile);
             string fileN = System.IO.Path.GetFileNameWithoutExtension(oriFile);
-            string dirPath = dirN;
             if (!Directory.Exists(dirPath))
             {
                 Directory.CreateDirectory(dirPath);
@@ -685,7 +673,7 @@ namespace HexTools
             return true;
         }
 
-        protected void SoftdevcieFileProcess(string file)
+        protected void SoftdeviceFileProcess(string file)
         {
         }
         protected void BootloaderFileProcess(string file)
@@ -785,7 +773,7 @@ namespace HexTools
         // 读取工具状态信息
         protected void LoadApplicationSettings()
         {
-            DFU.DfuConfig dfuConfig = new DFU.DfuConfig();
+            new DFU.DfuConfig();
             DFU.DfuConfig.InitConfig();
             if(DFU.DfuConfig.AppFilePath != string.Empty)
                 textBoxPathApp.Text = DFU.DfuConfig.AppFilePath;
@@ -1003,15 +991,15 @@ namespace HexTools
             if (hexFileName != string.Empty && File.Exists(hexFileName))
             {
                 LogToView(new String('=', 80), true);
-                LogToView(string.Format("开始生成可升级文件"), true);
+                LogToView("开始生成可升级文件", true);
                 // 如果validate is true
                 // 显示信息的时候，自动解析文件信息
                 if (validate)
                 {
-                    if (!CheckApplicationInfomation(hexFileName))
+                    if (!CheckApplicationInformation(hexFileName))
                     {
                         // 提示自行输入
-                        LogToView(string.Format("没有检测有效的固件信息，请手动填写后，再点击Convert"), true);
+                        LogToView("没有检测有效的固件信息，请手动填写后，再点击Convert", true);
                         return;
                     }
                 }
@@ -1021,7 +1009,7 @@ namespace HexTools
                 {
                     return ;
                 }
-                LogToView(string.Format("获取配置信息成功"),true);
+                LogToView("获取配置信息成功",true);
 
                 if (!FinalGenerateFiles(hexFileName, FwVersionString(appVersion)))
                 {
@@ -1029,7 +1017,7 @@ namespace HexTools
                 }
 
                 //.9 合成最终文件完毕
-                LogToView(string.Format("完成"),true);
+                LogToView("完成",true);
                 LogToView(new String('=', 80), true);
             }
             else
@@ -1042,9 +1030,7 @@ namespace HexTools
         /// </summary>
         public string FwVersionString(UInt32 version)
         {
-            string s = string.Empty;
-            s = "V";
-            s = ((version >> 24) & 0xFF).ToString() + ".";
+            string s = ((version >> 24) & 0xFF).ToString() + ".";
             s += ((version >> 16) & 0xFF).ToString() + ".";
             s += ((version >> 8) & 0xFF).ToString() + ".";
             s += (version & 0xFF).ToString();
@@ -1100,7 +1086,7 @@ namespace HexTools
         private System.Windows.Forms.ContextMenuStrip contextMenuStrip1;
         private System.Windows.Forms.ToolStripMenuItem copyToolStripMenuItem;
         private System.Windows.Forms.Button convertStart;
-        private System.Windows.Forms.Button button1;
+        private System.Windows.Forms.Button buttonHexToBin;
         private System.Windows.Forms.Label label1;
         private System.Windows.Forms.NumericUpDown numericUpDownAppSize;
         private System.Windows.Forms.ToolStripSeparator toolStripSeparator3;
@@ -1145,7 +1131,7 @@ namespace HexTools
             this.numericUpDownAppSize = new System.Windows.Forms.NumericUpDown();
             this.label1 = new System.Windows.Forms.Label();
             this.convertStart = new System.Windows.Forms.Button();
-            this.button1 = new System.Windows.Forms.Button();
+            this.buttonHexToBin = new System.Windows.Forms.Button();
             this.textBoxUpdateSrcFileDatetime = new System.Windows.Forms.TextBox();
             this.label14 = new System.Windows.Forms.Label();
             this.textBoxUpdateFwVersion = new System.Windows.Forms.TextBox();
@@ -1334,7 +1320,7 @@ namespace HexTools
             this.groupBox6.Controls.Add(this.numericUpDownAppSize);
             this.groupBox6.Controls.Add(this.label1);
             this.groupBox6.Controls.Add(this.convertStart);
-            this.groupBox6.Controls.Add(this.button1);
+            this.groupBox6.Controls.Add(this.buttonHexToBin);
             this.groupBox6.Controls.Add(this.textBoxUpdateSrcFileDatetime);
             this.groupBox6.Controls.Add(this.label14);
             this.groupBox6.Controls.Add(this.textBoxUpdateFwVersion);
@@ -1384,16 +1370,16 @@ namespace HexTools
             this.convertStart.UseVisualStyleBackColor = true;
             this.convertStart.Click += new System.EventHandler(this.MergeFileStart_Click);
             // 
-            // button1
+            // buttonHexToBin
             // 
-            this.button1.Location = new System.Drawing.Point(506, 62);
-            this.button1.Margin = new System.Windows.Forms.Padding(3, 2, 3, 2);
-            this.button1.Name = "button1";
-            this.button1.Size = new System.Drawing.Size(75, 50);
-            this.button1.TabIndex = 13;
-            this.button1.Text = "Hex→Bin";
-            this.button1.UseVisualStyleBackColor = true;
-            this.button1.Click += new System.EventHandler(this.button1_Click);
+            this.buttonHexToBin.Location = new System.Drawing.Point(506, 62);
+            this.buttonHexToBin.Margin = new System.Windows.Forms.Padding(3, 2, 3, 2);
+            this.buttonHexToBin.Name = "buttonHexToBin";
+            this.buttonHexToBin.Size = new System.Drawing.Size(75, 50);
+            this.buttonHexToBin.TabIndex = 13;
+            this.buttonHexToBin.Text = "Hex→Bin";
+            this.buttonHexToBin.UseVisualStyleBackColor = true;
+            this.buttonHexToBin.Click += new System.EventHandler(this.ButtonHexToBin_Click);
             // 
             // textBoxUpdateSrcFileDatetime
             // 

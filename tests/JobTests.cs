@@ -281,7 +281,7 @@ public class JobTests : IDisposable
         app = Ui.StartApp();
         Ui.Field<ToolStripMenuItem>(app, "generateUpdateFileToolStripMenuItem").PerformClick();
 
-        Ui.Modal(() => Ui.Find<Button>(app, "button1").PerformClick(), Ui.ChooseFile(hex));
+        Ui.Modal(() => Ui.Find<Button>(app, "buttonHexToBin").PerformClick(), Ui.ChooseFile(hex));
 
         Assert.Equal(Firmware.AppImage(), File.ReadAllBytes(Path.Combine(dir, "app.bin")));
     }
