@@ -57,13 +57,13 @@ namespace HexTools.Crypto
         }
 
         /**
-        @fn         button1_Click
+        @fn         buttonAESKeyGenerate_Click
         @param[in]  sender 按键对象
         @param[in]  e      参数
-        @brief      button1_Click
+        @brief      buttonAESKeyGenerate_Click
         @details    生成随机数 Key
         **/
-        private void button1_Click(object sender, System.EventArgs e)
+        private void buttonAESKeyGenerate_Click(object sender, System.EventArgs e)
         {
             RandomNumberGenerator rd = RandomNumberGenerator.Create();
             if (checkBoxKeyHex.Checked)
@@ -97,13 +97,13 @@ namespace HexTools.Crypto
             AlertHelper.TipsInfo("复制成功");
         }
         /**
-        @fn         buttonConfirm_Click
+        @fn         buttonAESKeyConfirm_Click
         @param[in]  sender 按键对象
         @param[in]  e      参数
-        @brief      buttonConfirm_Click
+        @brief      buttonAESKeyConfirm_Click
         @details    使用该 Key
         **/
-        private void buttonConfirm_Click(object sender, System.EventArgs e)
+        private void buttonAESKeyConfirm_Click(object sender, System.EventArgs e)
         {
             DfuConfig.AESCryptoKey = (byte[])AESKEY.Clone();
         }
@@ -206,7 +206,7 @@ namespace HexTools.Crypto
             this.buttonAESKeyGenerate.TabIndex = 3;
             this.buttonAESKeyGenerate.Text = "Random";
             this.buttonAESKeyGenerate.UseVisualStyleBackColor = true;
-            this.buttonAESKeyGenerate.Click += new System.EventHandler(this.button1_Click);
+            this.buttonAESKeyGenerate.Click += new System.EventHandler(this.buttonAESKeyGenerate_Click);
             // 
             // buttonAESKeyConfirm
             // 
@@ -217,7 +217,7 @@ namespace HexTools.Crypto
             this.buttonAESKeyConfirm.TabIndex = 4;
             this.buttonAESKeyConfirm.Text = "UseThisKey";
             this.buttonAESKeyConfirm.UseVisualStyleBackColor = true;
-            this.buttonAESKeyConfirm.Click += new System.EventHandler(this.buttonConfirm_Click);
+            this.buttonAESKeyConfirm.Click += new System.EventHandler(this.buttonAESKeyConfirm_Click);
             // 
             // groupBox1
             // 

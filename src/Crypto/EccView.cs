@@ -41,7 +41,7 @@ namespace HexTools.Crypto
             InitializeComponent();
         }
 
-        private void Signature_Load(object sender, EventArgs e)
+        private void ECCView_Load(object sender, EventArgs e)
         {
             richTextBoxPrivateKey.TextChanged += new EventHandler(RichTextBoxPrivateKey_TextChanged);
             richTextBoxPrivateKey.Text = UtilHelper.HexArray2HexStr(DfuConfig.uECCPrivKey);
@@ -340,7 +340,7 @@ namespace HexTools.Crypto
             this.ShowInTaskbar = false;
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "ECC PK Generator Tool v1.0";
-            this.Load += new System.EventHandler(this.Signature_Load);
+            this.Load += new System.EventHandler(this.ECCView_Load);
             this.groupBox2.ResumeLayout(false);
             this.groupBox2.PerformLayout();
             this.ResumeLayout(false);
