@@ -21,22 +21,22 @@ namespace HexTools.DLL
         public extern static bool uEccComputePublicKey(byte[] priv, [MarshalAs(UnmanagedType.LPArray)] byte[] publ);
 
         [DllImport("CryptoDLL.dll", CharSet = CharSet.Auto, CallingConvention = CallingConvention.Cdecl)]
-        public extern static bool uEccSign([MarshalAs(UnmanagedType.LPArray)] byte[] priv, [MarshalAs(UnmanagedType.LPArray)] byte[] mesage, int len, [MarshalAs(UnmanagedType.LPArray)] byte[] sig);
+        public extern static bool uEccSign([MarshalAs(UnmanagedType.LPArray)] byte[] priv, [MarshalAs(UnmanagedType.LPArray)] byte[] message, int len, [MarshalAs(UnmanagedType.LPArray)] byte[] sig);
 
         [DllImport("CryptoDLL.dll", CharSet = CharSet.Auto, CallingConvention = CallingConvention.Cdecl)]
-        public extern static bool uEccVerify(byte[] publ, byte[] mesage, int len, byte[] sig);
+        public extern static bool uEccVerify(byte[] publ, byte[] message, int len, byte[] sig);
 
         [DllImport("CryptoDLL.dll", CharSet = CharSet.Auto, CallingConvention = CallingConvention.Cdecl)]
         public extern static void sha256_initialise();
 
         [DllImport("CryptoDLL.dll", CharSet = CharSet.Auto, CallingConvention = CallingConvention.Cdecl)]
-        public extern static void sha256_update_calc(byte[] mesage, int len);
+        public extern static void sha256_update_calc(byte[] message, int len);
 
         [DllImport("CryptoDLL.dll", CharSet = CharSet.Auto, CallingConvention = CallingConvention.Cdecl)]
         public extern static void sha256_final_res([MarshalAs(UnmanagedType.LPArray)] byte[] sha256o);
 
         [DllImport("CryptoDLL.dll", CharSet = CharSet.Auto, CallingConvention = CallingConvention.Cdecl)]
-        public extern static bool sha256_compute(byte[] mesage, int len, [MarshalAs(UnmanagedType.LPArray)] byte[] sha256o);
+        public extern static bool sha256_compute(byte[] message, int len, [MarshalAs(UnmanagedType.LPArray)] byte[] sha256o);
 
         [DllImport("CryptoDLL.dll", CharSet = CharSet.Auto, CallingConvention = CallingConvention.Cdecl)]
         public extern static void AES128ResetKeys(byte[] keys, byte[] iv);

@@ -11,17 +11,17 @@ namespace HexTools.Utilities
         /// Zip all files in a directory
         /// </summary>
         /// <param name="topDirectoryName">top directory name</param>
-        /// <param name="zipedFileName">ziped file name</param>
-        /// <param name="compresssionLevel">compression level</param>
+        /// <param name="zippedFileName">ziped file name</param>
+        /// <param name="compressionLevel">compression level</param>
         /// <param name="password">password</param>
         /// <param name="comment">ziped file comment</param>
-        public static void ZipFiles(string topDirectoryName, string zipedFileName, int compresssionLevel, string password, string comment)
+        public static void ZipFiles(string topDirectoryName, string zippedFileName, int compressionLevel, string password, string comment)
         {
-            using (ZipOutputStream zipOutputStream = new ZipOutputStream(File.Open(zipedFileName, FileMode.Create)))
+            using (ZipOutputStream zipOutputStream = new ZipOutputStream(File.Open(zippedFileName, FileMode.Create)))
             {
-                if (compresssionLevel != 0)
+                if (compressionLevel != 0)
                 {
-                    zipOutputStream.SetLevel(compresssionLevel);
+                    zipOutputStream.SetLevel(compressionLevel);
                 }
                 if (!String.IsNullOrEmpty(password))
                 {
@@ -56,15 +56,15 @@ namespace HexTools.Utilities
         /// </summary>
         /// <param name="rawFiles">rawFile collection contains all the rawFile's full name </param>
         /// <param name="zippedFileName">ziped file name</param>
-        /// <param name="compresssionLevel">compression level</param>
+        /// <param name="compressionLevel">compression level</param>
         /// <param name="comment">ziped file comment</param>
-        public static void ZipFiles(List<string> rawFiles, string zippedFileName, int compresssionLevel, string comment)
+        public static void ZipFiles(List<string> rawFiles, string zippedFileName, int compressionLevel, string comment)
         {
             using (ZipOutputStream zipOutputStream = new ZipOutputStream(File.Open(zippedFileName, FileMode.Create)))
             {
-                if (compresssionLevel != 0)
+                if (compressionLevel != 0)
                 {
-                    zipOutputStream.SetLevel(compresssionLevel);
+                    zipOutputStream.SetLevel(compressionLevel);
                 }
                 if (!String.IsNullOrEmpty(comment))
                 {
@@ -89,13 +89,13 @@ namespace HexTools.Utilities
         /// <summary>
         /// unzip a ziped file into a directory
         /// </summary>
-        /// <param name="zipedFileName">ziped file name</param>
+        /// <param name="zippedFileName">ziped file name</param>
         /// <param name="unZipDirectory">directory that destination files goes into</param>
         /// <param name="password">password</param>
-        public static void UnZipFiles(string zipedFileName, string unZipDirectory, string password)
+        public static void UnZipFiles(string zippedFileName, string unZipDirectory, string password)
         {
             unZipDirectory = unZipDirectory.TrimEnd('\\', '/');
-            using (ZipInputStream zipInputStream = new ZipInputStream(File.Open(zipedFileName, FileMode.Open)))
+            using (ZipInputStream zipInputStream = new ZipInputStream(File.Open(zippedFileName, FileMode.Open)))
             {
                 if (!String.IsNullOrEmpty(password))
                 {
@@ -125,15 +125,15 @@ namespace HexTools.Utilities
                     {
                         using (FileStream fileStream = File.Create(Path.Combine(directoryName, fileName)))
                         {
-                            int readLenth = 2048;
+                            int readLength = 2048;
                             byte[] buffer = new byte[2048];
 
                             while (true)
                             {
-                                readLenth = zipInputStream.Read(buffer, 0, buffer.Length);
-                                if (readLenth > 0)
+                                readLength = zipInputStream.Read(buffer, 0, buffer.Length);
+                                if (readLength > 0)
                                 {
-                                    fileStream.Write(buffer, 0, readLenth);
+                                    fileStream.Write(buffer, 0, readLength);
                                 }
                                 else
                                 {
@@ -149,15 +149,15 @@ namespace HexTools.Utilities
         /// <summary>
         /// unzip a ziped file into a directory
         /// </summary>
-        /// <param name="zipedFileName">ziped file name</param>
+        /// <param name="zippedFileName">ziped file name</param>
         /// <param name="unZipDirectory">directory that destination files goes into</param>
         /// <returns>FullName List of the Unziped Files.</returns>
-        public static List<string> UnZipFiles(string zipedFileName, string unZipDirectory)
+        public static List<string> UnZipFiles(string zippedFileName, string unZipDirectory)
         {
             List<String> rawFiles = new List<string>();
 
             unZipDirectory = unZipDirectory.TrimEnd('\\', '/');
-            using (ZipInputStream zipInputStream = new ZipInputStream(File.Open(zipedFileName, FileMode.Open)))
+            using (ZipInputStream zipInputStream = new ZipInputStream(File.Open(zippedFileName, FileMode.Open)))
             {
                 ZipEntry zipEntry = null;
                 while ((zipEntry = zipInputStream.GetNextEntry()) != null)
@@ -184,15 +184,15 @@ namespace HexTools.Utilities
                         rawFiles.Add(Path.Combine(directoryName, fileName));
                         using (FileStream fileStream = File.Create(Path.Combine(directoryName, fileName)))
                         {
-                            int readLenth = 2048;
+                            int readLength = 2048;
                             byte[] buffer = new byte[2048];
 
                             while (true)
                             {
-                                readLenth = zipInputStream.Read(buffer, 0, buffer.Length);
-                                if (readLenth > 0)
+                                readLength = zipInputStream.Read(buffer, 0, buffer.Length);
+                                if (readLength > 0)
                                 {
-                                    fileStream.Write(buffer, 0, readLenth);
+                                    fileStream.Write(buffer, 0, readLength);
                                 }
                                 else
                                 {
